@@ -24,8 +24,7 @@ public class Map_Control : MonoBehaviour {
 	void time_s()
 	{
 		time_game--;
-		// Seconds are not zero-padded: 125 shows "2:5".
-		txt_time_game.text = ((int)time_game/60) + ":" + (time_game%60); 
+		txt_time_game.text = ((int)time_game/60) + ":" + (time_game%60).ToString("00"); 
 	}
 	// Use this for initialization
 	void Start () {

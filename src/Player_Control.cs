@@ -369,7 +369,7 @@ public class Player_Control : MonoBehaviour
             Random_pos_ai = UnityEngine.Random.insideUnitCircle*2;
 
         }
-        transform.position = Vector2.MoveTowards(transform.position, pos_ai_move+ Random_pos_ai, mspeed * Time.deltaTime*(fire.active?.7f:1)*(lock_ufo?.1f:1));
+        transform.position = Vector2.MoveTowards(transform.position, pos_ai_move+ Random_pos_ai, mspeed * Time.deltaTime*(spr_fire.enabled?.7f:1)*(lock_ufo?.1f:1));
 
         lock_ufo = false;
     }
@@ -387,7 +387,7 @@ public class Player_Control : MonoBehaviour
                move_joy.y = UltimateJoystick.GetVerticalAxis("move");
             }
 
-            transform.position = Vector2.MoveTowards(transform.position, transform.position+ move_joy, mspeed * Time.deltaTime * (fire.active?.7f:1) * (lock_ufo ? .1f : 1));
+            transform.position = Vector2.MoveTowards(transform.position, transform.position+ move_joy, mspeed * Time.deltaTime * (spr_fire.enabled?.7f:1) * (lock_ufo ? .1f : 1));
             lock_ufo = false;
 
             if (UltimateButton.GetButton("atk") && player_power > 0)
@@ -432,7 +432,7 @@ public class Player_Control : MonoBehaviour
             Ray r = Camera.main.ScreenPointToRay(Input.mousePosition);
             if (Vector2.Distance(transform.position, r.origin) > .1f)
             {
-                transform.position = Vector2.MoveTowards(transform.position, r.origin, mspeed * Time.deltaTime * (fire.active ? .7f : 1) * (lock_ufo ? .1f : 1));
+                transform.position = Vector2.MoveTowards(transform.position, r.origin, mspeed * Time.deltaTime * (spr_fire.enabled ? .7f : 1) * (lock_ufo ? .1f : 1));
                 lock_ufo = false;
             }
         }
