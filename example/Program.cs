@@ -132,6 +132,8 @@ public static class Host
         Board(ui.panel_end.transform);
         var reward = Obj("reward", ui.panel_end.transform).AddComponent<ads_reward>();
         (reward.complete, reward.paReward, reward.btnReward) = Offer(reward.transform);
+        Label("BtnRetry", ui.panel_end.transform, "Retry");
+        Label("BtnExit", ui.panel_end.transform, "Exit");
         Obj("ads").AddComponent<ads_remove>();
     }
 
