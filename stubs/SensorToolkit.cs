@@ -17,8 +17,9 @@ namespace SensorToolkit
         {
             var root = transform;
             while (root.parent != null) root = root.parent;
+            var own = root.All().ToHashSet();
             detected = FindObjectsOfType<Collider2D>()
-                .Where(c => c.enabled && !root.All().Contains(c.transform) && (TagFilter == null || TagFilter.Contains(c.tag))
+                .Where(c => c.enabled && !own.Contains(c.transform) && (TagFilter == null || TagFilter.Contains(c.tag))
                     && Vector2.Distance(c.transform.position, transform.position) <= SensorRange)
                 .Select(c => c.gameObject).Distinct().ToList();
         }
