@@ -19,14 +19,17 @@ namespace Board_Game
             if (!PlayerPrefs.HasKey("device_id")) PlayerPrefs.SetString("device_id", Guid.NewGuid().ToString());
             return PlayerPrefs.GetString("device_id");
         }
-        List<(string id, string name, int score)> Ranked(string board) =>
-            boards[Kind(board)].Select(e => (e.Key, e.Value.name, e.Value.score)).OrderBy(e => Kind(board) == "min" ? e.score : -e.score).ToList();
+        List<(string id, string name, int score)> Ranked(string board)
+        {
+            var min = Kind(board) == "min";
+            return boards[Kind(board)].Select(e => (e.Key, e.Value.name, e.Value.score)).OrderBy(e => min ? e.score : -e.score).ToList();
+        }
 
         public bool addScore(string kind, string name, int score, Action<bool> callback)
         {
-            var board = boards[Kind(kind)];
-            if (!board.TryGetValue(Device(), out var had) || (Kind(kind) == "min" ? score < had.score : score > had.score))
-                board[Device()] = (name, score);
+            var (board, device, min) = (boards[Kind(kind)], Device(), Kind(kind) == "min");
+            if (!board.TryGetValue(device, out var had) || (min ? score < had.score : score > had.score))
+                board[device] = (name, score);
             callback(true);
             return true;
         }
