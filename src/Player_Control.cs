@@ -271,7 +271,7 @@ public class Player_Control : MonoBehaviour
             {             
                 ai_fire = false;              
                 lock_town = null;
-                pos_ai_move = enemy_player.transform.position+enemy_player.transform.position.normalized*5;
+                pos_ai_move = enemy_player.transform.position+(transform.position-enemy_player.transform.position).normalized*5;
             }
 
         }

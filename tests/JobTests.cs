@@ -194,7 +194,7 @@ public class JobTests
         Assert.All(Ais, p => Assert.Contains(p.player_name, Scr_GameData.In.List_Names));
         Assert.All(Ais, p => Assert.Equal(p.player_name, p.txt_name.text));
         var at = Ais.Select(p => p.transform.position).ToList();
-        Do("wait 30");
+        Do("wait 45");
         Assert.All(Ais.Zip(at), p => Assert.NotEqual(p.Second, p.First.transform.position));
         Assert.Contains(Ais, p => p.player_score > 0);
     }
@@ -211,9 +211,11 @@ public class JobTests
         Assert.Equal(-300, prey.player_score);
         Assert.True(Vector2.Distance(prey.transform.position, Me.transform.position) < .48f);
         var away = new Vector3(Me.transform.position.x > 0 ? -12 : 12, 0);
-        Ais[1].transform.position = Ais[2].transform.position = away;
+        Ais[1].transform.position = away;
+        Ais[2].transform.position = away + new Vector3(.5f, 0);
         Do("wait 0.017");
-        Assert.All(Ais.Skip(1).Take(2), p => Assert.Equal(away + away.normalized * 5, (Vector3)p.pos_ai_move));
+        Assert.Equal(away - new Vector3(4.5f, 0), (Vector3)Ais[1].pos_ai_move);
+        Assert.Equal(away + new Vector3(5, 0), (Vector3)Ais[2].pos_ai_move);
     }
 
     [Fact]
