@@ -21,8 +21,8 @@ namespace Board_Game
         }
         List<(string id, string name, int score)> Ranked(string board)
         {
-            var min = Kind(board) == "min";
-            return boards[Kind(board)].Select(e => (e.Key, e.Value.name, e.Value.score)).OrderBy(e => min ? e.score : -e.score).ToList();
+            var kind = Kind(board);
+            return boards[kind].Select(e => (e.Key, e.Value.name, e.Value.score)).OrderBy(e => kind == "min" ? e.score : -e.score).ToList();
         }
 
         public bool addScore(string kind, string name, int score, Action<bool> callback)
@@ -44,7 +44,8 @@ namespace Board_Game
         public bool getUUID_Score(string board, int n, Action<string, List<string>, List<string>, List<string>, List<string>, bool> callback)
         {
             var rows = Ranked(board);
-            var rank = rows.FindIndex(r => r.id == Device());
+            var device = Device();
+            var rank = rows.FindIndex(r => r.id == device);
             var mine = rows.Skip(rank).Take(rank < 0 ? 0 : 1).ToList();
             callback(board, mine.Select(r => (rank + 1).ToString()).ToList(), mine.Select(r => r.name).ToList(),
                 mine.Select(r => r.score.ToString()).ToList(), mine.Select(r => r.id).ToList(), true);
