@@ -5,17 +5,17 @@ public class Amm : MonoBehaviour {
 	public Transform lock_atk;
 	public float sp,ro;
 	float delay = 0.05f; // Delay time in seconds.
-	bool tubo;
+	bool straight;
 	float timeSinceLastCalled;
 	// Use this for initialization
 	void Start () {
 		tan = transform;
 		// Starts homing, first flips after 5 s, then every 3 s.
-		InvokeRepeating ("setTobu",5f,3f);
+		InvokeRepeating ("toggleStraight",5f,3f);
 	}
-	void setTobu()
+	void toggleStraight()
 	{
-		tubo = !tubo;
+		straight = !straight;
 	}
 	// Update is called once per frame
 	void Update () {
@@ -24,7 +24,7 @@ public class Amm : MonoBehaviour {
 			Destroy (gameObject);
 			return;
 		}
-		if (tubo) {
+		if (straight) {
 			tan.position = Vector3.MoveTowards (tan.position, tan.position + tan.right, sp * Time.deltaTime);
 		} else {
 			Vector3 difference =lock_atk.position - tan.position;
