@@ -36,7 +36,7 @@ public class Amm : MonoBehaviour {
 		timeSinceLastCalled += Time.deltaTime;
 		// At most one spawn per frame, so low frame rates give fewer than one per 0.05 s.
 		if(timeSinceLastCalled > delay){
-			Pool_Control.In.Ins_(tan.position);
+			Pool_Control.In.Spawn(tan.position);
 			timeSinceLastCalled = 0f;
 		}
 	}

@@ -19,7 +19,7 @@ public class Pool_Control : MonoBehaviour
         }
     }
 
-    public void Ins_(Vector3 pos)
+    public void Spawn(Vector3 pos)
     {
         for (int i = 0; i < tan.childCount; i++)
         {
