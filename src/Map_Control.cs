@@ -24,7 +24,7 @@ public class Map_Control : MonoBehaviour {
 	void time_s()
 	{
 		time_game--;
-		txt_time_game.text = ((int)time_game/60) + ":" + (time_game%60).ToString("00"); 
+		txt_time_game.text = (time_game/60) + ":" + (time_game%60).ToString("00"); 
 	}
 	// Use this for initialization
 	void Start () {
@@ -40,19 +40,16 @@ public class Map_Control : MonoBehaviour {
 	
 	IEnumerator CrePlayer()
 	{
-		int color_team = 10;
 		yield return new WaitForSeconds (1f);
 		do {
-			Vector3 vsRan = new Vector3(Random.RandomRange(-Map_Size.x,Map_Size.x),Random.RandomRange(-Map_Size.y,Map_Size.y),0f);
-			GameObject player = Instantiate(Resources.Load("Player"),vsRan,Quaternion.identity) as GameObject;
+			Vector3 pos_random = new Vector3(Random.RandomRange(-Map_Size.x,Map_Size.x),Random.RandomRange(-Map_Size.y,Map_Size.y),0f);
+			GameObject player = Instantiate(Resources.Load("Player"),pos_random,Quaternion.identity) as GameObject;
 			// Only the first spawn sees a single Player-tagged object, so it alone is human.
 			if (GameObject.FindGameObjectsWithTag ("Player").Length == 1) {
 				player.GetComponent<Player_Control> ().ai = false;
 			} else {
 				player.GetComponent<Player_Control> ().ai = true;
 			}
-
-			color_team++;
 		} while(GameObject.FindGameObjectsWithTag("Player").Length <= player_max);
 		yield return new WaitForSeconds (1f);
 	}
