@@ -89,27 +89,27 @@ public class Player_Control : MonoBehaviour
     {
         player_name = Scr_GameData.In.List_Names[UnityEngine.Random.RandomRange(0, Scr_GameData.In.List_Names.Length)];
 
-        Player_Control[] player_cos = GameObject.FindObjectsOfType<Player_Control>();
+        Player_Control[] players = GameObject.FindObjectsOfType<Player_Control>();
 
         for (int i = 0; i < 100; i++)
         {
-            bool have_name = false;
-            for (int j = 0; j < player_cos.Length; j++)
+            bool name_taken = false;
+            for (int j = 0; j < players.Length; j++)
             {
-                if (player_cos[j] != this && player_name == player_cos[j].player_name)
+                if (players[j] != this && player_name == players[j].player_name)
                 {
                     player_name = Scr_GameData.In.List_Names[UnityEngine.Random.RandomRange(0, Scr_GameData.In.List_Names.Length)];
-                    have_name = true;
+                    name_taken = true;
                     break;
                 }
 
             }
-            if(!have_name)
+            if(!name_taken)
             {
                 break;
             }
         }
-        txt_name.text = player_name + "";
+        txt_name.text = player_name;
     }
 
     IEnumerator loop_ai()
