@@ -178,7 +178,7 @@ public class Player_Control : MonoBehaviour
             UI_Game.In.txt_score.text = player_score.ToString("F0");
             
 
-            col2D.size = col_size * (model_ufo.localScale.x / 1);
+            col2D.size = col_size * model_ufo.localScale.x;
         }
            
 
