@@ -15,10 +15,10 @@ public class Town : MonoBehaviour
 
     public GameObject gun;
 
-    SortingGroup sorG;
+    SortingGroup sorting_group;
     void Start()
     {
-        sorG = GetComponent<SortingGroup>();
+        sorting_group = GetComponent<SortingGroup>();
         hp_max = hp;
         floor_y = shadow.transform.position.y;
         shadow.gameObject.active = false;
@@ -31,7 +31,7 @@ public class Town : MonoBehaviour
         ufo = player;
         eat = ufo.eat + 20;
         floor_ufo = ufo.transform.position.y;
-        sorG.sortingOrder = 1;
+        sorting_group.sortingOrder = 1;
 
         shadow.gameObject.active = true;
     }
@@ -40,7 +40,7 @@ public class Town : MonoBehaviour
     {
         floor_y = shadow.transform.position.y;
         ufo = null;
-       sorG.sortingOrder = 0;
+       sorting_group.sortingOrder = 0;
     }
     void Update()
     {
