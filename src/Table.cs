@@ -15,16 +15,16 @@ public class Table : MonoBehaviour
 
     void Loop_Table()
     {
-        GameObject[] objplayer = GameObject.FindGameObjectsWithTag("Player");
-        List<Table_score> q = new List<Table_score>();
-        for (int i = 0; i < objplayer.Length; i++)
+        GameObject[] players = GameObject.FindGameObjectsWithTag("Player");
+        List<Table_score> scores = new List<Table_score>();
+        for (int i = 0; i < players.Length; i++)
         {
-            int s = (int)objplayer[i].transform.GetComponent<Player_Control>().player_score;
-            string name = objplayer[i].transform.GetComponent<Player_Control>().player_name;
-            q.Add(new Table_score { info_player = name, score = s });
+            int s = (int)players[i].transform.GetComponent<Player_Control>().player_score;
+            string name = players[i].transform.GetComponent<Player_Control>().player_name;
+            scores.Add(new Table_score { info_player = name, score = s });
         }
 
-        var sorted = q.OrderByDescending(s => s.score);
+        var sorted = scores.OrderByDescending(s => s.score);
 
         int j = 0;
         for (; j < sorted.Count(); j++)
