@@ -18,8 +18,8 @@ public class UI_Game : MonoBehaviour, IInterstitialAdListener
     public GameObject panel_end;
     public static UI_Game In { get { return instance; } }
 
-    private int numGo;
-    private int rmAds;
+    private int retryCount;
+    private int exitPressed;
 
     void Start()
     {
@@ -31,7 +31,7 @@ public class UI_Game : MonoBehaviour, IInterstitialAdListener
     public void BtnRetry()
     {
         PlayerPrefs.SetInt("reward",0);
-        if (numGo >= 1)
+        if (retryCount >= 1)
         {
             Application.LoadLevel(Application.loadedLevel);
             
@@ -49,7 +49,7 @@ public class UI_Game : MonoBehaviour, IInterstitialAdListener
             }
         }
 
-        numGo++;
+        retryCount++;
 
     }
 
@@ -57,7 +57,7 @@ public class UI_Game : MonoBehaviour, IInterstitialAdListener
     public void BtnExit()
     {
         
-        rmAds = 1;  
+        exitPressed = 1;  
         if (Appodeal.isLoaded(Appodeal.INTERSTITIAL))
         {
             Appodeal.show(Appodeal.INTERSTITIAL);
@@ -72,7 +72,7 @@ public class UI_Game : MonoBehaviour, IInterstitialAdListener
     public void onInterstitialShown()
     {
         // Вызывается при показе состояния полноэкранной рекламы
-        if (rmAds == 0)
+        if (exitPressed == 0)
         {
             Application.LoadLevel(Application.loadedLevel);
         }
