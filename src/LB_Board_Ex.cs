@@ -70,7 +70,7 @@ public class LB_Board_Ex : MonoBehaviour {
 			}
 	}
 
-	void CallBackGetBoardUserRank(string baord_, List<string> board_rank, List<string> board_name, List<string> board_score, List<string> board_uuid,bool bool_send)
+	void CallBackGetBoardUserRank(string board_, List<string> board_rank, List<string> board_name, List<string> board_score, List<string> board_uuid,bool bool_send)
 	{
 		if (bool_send) {
 			// Only the first entry is used; an empty result leaves the line unchanged.
@@ -78,15 +78,15 @@ public class LB_Board_Ex : MonoBehaviour {
 				txt_list.active = true;
 				txt_list.GetComponentInChildren<Text> ().text = "YOU. :" + board_name [0] + " - " + board_score[0];
 				txt_list.GetComponentInChildren<Text> ().color = Color.yellow;
-				Debug.Log ("Nmae:" + board_name [0] + ":Score: " + board_score [0] +": UUID:" + board_uuid [0]);
+				Debug.Log ("Name:" + board_name [0] + ":Score: " + board_score [0] +": UUID:" + board_uuid [0]);
 			}
 		}
 	}
 
-	void CallBackGetBoard(string baord_, List<string> board_name, List<string> board_score, List<string> board_uuid,bool bool_send)
+	void CallBackGetBoard(string board_, List<string> board_name, List<string> board_score, List<string> board_uuid,bool bool_send)
 	{
 		if (bool_send) {
-			Debug.Log (baord_);
+			Debug.Log (board_);
 			txt_list.active = false;
 			// Starts at 1 so the first child of board_list is kept and only earlier rows are
 			// removed.
@@ -101,7 +101,7 @@ public class LB_Board_Ex : MonoBehaviour {
 				clone.GetComponentInChildren<Text> ().color = Color.white;
 				clone.active = true;
 				// board_score and board_uuid need at least as many entries as board_name.
-				Debug.Log (baord_ +"Nmae:" + board_name [i] + ":Score: " + board_score [i] +": UUID:" + board_uuid [i]);
+				Debug.Log (board_ +"Name:" + board_name [i] + ":Score: " + board_score [i] +": UUID:" + board_uuid [i]);
 			}
 		} else {
 			Debug.Log ("Error Get!");
