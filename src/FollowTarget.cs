@@ -29,13 +29,13 @@ public class FollowTarget : MonoBehaviour {
 		if (target == null) {
 			return;
 		}
-		Vector3 levelCenter = target.position;
+		Vector3 targetPosition = target.position;
 		// Keeps the camera's own z so it stays off the target's plane.
-		levelCenter.z = transform.position.z;
+		targetPosition.z = transform.position.z;
 
 		// Moves 15% of the gap each frame, so catch-up speed depends on frame rate; velocity is
 		// added as a fixed offset.
-		transform.position = Vector3.Lerp (transform.position, levelCenter+velocity,smoothTime);
+		transform.position = Vector3.Lerp (transform.position, targetPosition+velocity,smoothTime);
 	}
 	void LateUpdate () {
 	}
